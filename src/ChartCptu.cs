@@ -62,8 +62,27 @@ namespace Charts
                 {
                     components.Dispose();
                 }
+                DisposeGraphics();
+                GridPen.Dispose();
+                ChartPen.Dispose();
+                font.Dispose();
+                brush.Dispose();
             }
             base.Dispose(disposing);
+        }
+        private void DisposeGraphics()
+        {
+            // Init makes the bitmaps and their Graphics anew, so each reset and the control's
+            // disposal release the previous ones.
+            if (g != null)
+            {
+                g.Dispose();
+                gx.Dispose();
+                gy.Dispose();
+                bmpChart.Dispose();
+                bmpX.Dispose();
+                bmpY.Dispose();
+            }
         }
 
         private void InitializeComponent()
@@ -205,6 +224,7 @@ namespace Charts
             // Handler is attached here, not in InitializeComponent, so a ValueChanged before the
             // bitmaps and Graphics exist cannot draw; calling Init twice attaches it twice.
             numXScale.ValueChanged+=new EventHandler(numXScale_ValueChanged);
+            DisposeGraphics();
             bmpX = new Bitmap(pbXScale.Width,pbXScale.Height);
             bmpY = new Bitmap(pbYScale.Width,pbYScale.Height);
             bmpChart = new Bitmap(pbChart.Width, pbChart.Height);
@@ -268,6 +288,7 @@ namespace Charts
                 gx.DrawString(Convert.ToString(Math.Round(9 * (numXScale.Value / numVert), 0)), font, brush, (int)(passoVert * 9) + 10, 10, drawFormat);
                 gx.DrawString(Convert.ToString(Math.Round(10 * (numXScale.Value / numVert), 0)), font, brush, (int)(passoVert * 10) - 2, 1, drawFormat);
             }
+            drawFormat.Dispose();
             pbXScale.Refresh();
 		}
 		public void DrawYScale()
