@@ -316,8 +316,8 @@ namespace Charts
 			{
                 g.DrawLine(GridPen, (int)(passoVert * x), 0, (int)(passoVert * x), pbChart.Height);
 			}
-			// Horizontal grid lines every 20 pixels, matching stepY of the depth axis.
-			for(int y=0;y<302;y+=20)
+			// Horizontal grid lines every stepY pixels, level with the depth axis's labels.
+			for(int y=0;y<302;y+=stepY)
 			{
                 g.DrawLine(GridPen, 0, y, pbChart.Width, y);
 			}
