@@ -364,8 +364,8 @@ namespace Charts
             // Data index z maps to pixel row z + mPreHole - minDepth*100, so i is the first
             // reading at the top of the visible window; 300 rows covers roughly the chart height.
             // Example: scroll 2, prehole 50 gives i = 151.
-            int i = ((vsbYScale.Value * 100)) + 1 - mPreHole;
-            int j = (i + 299);
+            int i = vsbYScale.Value * 100 + 1 - mPreHole;
+            int j = i + 299;
 			// Clamp so Data[z - 1] never reads before the seed value.
 			if(i<1)
 			{
